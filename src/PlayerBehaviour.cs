@@ -190,10 +190,11 @@ public class PlayerBehaviour : MonoBehaviour
             // The death hop launches the player upward before the reload delay.
             rb2d.velocity = new Vector2(0, deathScareHeight);
             playerAnime.SetTrigger("isDead");
-            // This runs only once because isAlive is false afterwards and Update returns early.
+            // This runs only once: the water branch is skipped, and isAlive is false afterwards so
+            // Update returns early.
             FindObjectOfType<GameSession>().IfPlayerDies();
         }
-        if (idiotFellInWater)
+        else if (idiotFellInWater)
         {
             isAlive = false;
             // In water the body slowly sinks at a fixed -0.25 rather than falling.

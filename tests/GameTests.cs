@@ -132,6 +132,14 @@ public class GameTests
     }
 
     [Fact]
+    public void WaterAndSpikesInOneFrameCostOneLife()
+    {
+        var dead = Level("touch Player Water Spikes");
+        Assert.Contains("Life - 2", dead);
+        Assert.Contains("scene: Level 1\ntexts: Life - 2", Play("wait 1"));
+    }
+
+    [Fact]
     public void DeathOnTheLastLifeEndsTheGame()
     {
         var end = Level("touch Player Water", "wait 1", "touch Player Water", "wait 1", "touch Player Water");
