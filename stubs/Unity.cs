@@ -100,7 +100,7 @@ namespace UnityEngine
 
     public class Transform : Component
     {
-        public Vector3 position, localScale = new(1, 1, 0);
+        public Vector3 position, localScale = new(1, 1, 1);
         public Quaternion rotation;
         public Transform parent;
     }
