@@ -95,7 +95,7 @@ namespace UnityEngine
     public class MonoBehaviour : Component
     {
         internal bool started;
-        public void StartCoroutine(IEnumerator routine) => Engine.Resume((this, routine, 0));
+        public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
     }
 
     public class Transform : Component
@@ -255,7 +255,7 @@ namespace UnityEngine
             foreach (var co in coroutines.ToList().Where(co => co.owner == null || time >= co.until - 1e-6))
             {
                 coroutines.Remove(co);
-                if (co.owner != null) Resume(co);
+                if (co.owner != null) Resume(co.owner, co.routine);
             }
             Destroys();
             if (SceneManagement.SceneManager.pending is int scene)
@@ -267,10 +267,10 @@ namespace UnityEngine
             }
         }
 
-        internal static void Resume((MonoBehaviour owner, IEnumerator routine, double until) co)
+        internal static void Resume(MonoBehaviour owner, IEnumerator routine)
         {
-            if (co.routine.MoveNext())
-                coroutines.Add((co.owner, co.routine, time + ((co.routine.Current as WaitForSecondsRealtime)?.waitTime ?? 0)));
+            if (routine.MoveNext())
+                coroutines.Add((owner, routine, time + ((routine.Current as WaitForSecondsRealtime)?.waitTime ?? 0)));
         }
 
         static IEnumerable<MonoBehaviour> Behaviours() =>
