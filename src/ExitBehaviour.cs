@@ -7,6 +7,7 @@ public class ExitBehaviour : MonoBehaviour
 {
     [SerializeField] float levelLoadDelay = 1f;
     [SerializeField] private int playerscoreBeforeExit;
+    bool isExiting;
 
     private void Update()
     {
@@ -17,7 +18,12 @@ public class ExitBehaviour : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        StartCoroutine(LoadNextLevel());
+        // Only the player exits, and only once, though both of its colliders enter.
+        if (other.tag == "Player" && !isExiting)
+        {
+            isExiting = true;
+            StartCoroutine(LoadNextLevel());
+        }
     }
 
     IEnumerator LoadNextLevel()
@@ -31,7 +37,10 @@ public class ExitBehaviour : MonoBehaviour
         // Past the last build index there is no next level, so the run ends on the victory screen.
         if (nextSceneIndex == SceneManager.sceneCountInBuildSettings)
         {
-            PlayerPrefs.SetInt("highScore", playerscoreBeforeExit);
+            if (playerscoreBeforeExit > PlayerPrefs.GetInt("highScore"))
+            {
+                PlayerPrefs.SetInt("highScore", playerscoreBeforeExit);
+            }
             // Clears the per-level persistent objects so the next scene loads its own fresh set.
             FindObjectOfType<ScenePersist>().ResetScenePersist();
             SceneManager.LoadScene("Game Over UI");

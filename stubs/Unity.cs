@@ -202,6 +202,7 @@ namespace UnityEngine
     {
         public static readonly Dictionary<string, int> values = new();
         public static void SetInt(string key, int value) => values[key] = value;
+        public static int GetInt(string key) => values.GetValueOrDefault(key);
     }
 
     public static class Application

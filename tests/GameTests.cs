@@ -149,7 +149,8 @@ public class GameTests
     [Fact]
     public void ExitLoadsTheNextLevelWithFreshCoinsAndTheLastSavesTheHighScore()
     {
-        Assert.Contains("scene: Level 2", Level("touch Coin1 Player", "touch Player Exit", "wait 1"));
+        Assert.Contains("scene: Level 1\n", Level("fire", "touch Bullet Exit", "touch Slime.box Exit", "wait 1"));
+        Assert.Contains("scene: Level 2", Play("touch Coin1 Player", "touch Player Exit", "wait 1"));
         Assert.Contains("Score - 200 | 2", Play("touch Coin1 Player"));
         Assert.DoesNotContain("highScore", Play("touch Player Exit"));
         var end = Play("wait 1");
