@@ -112,8 +112,8 @@ public class GameSession : MonoBehaviour
     {
         playerLives--;
         // Reloads the same level with the lives already lowered.
-        int currentCurveIndex = SceneManager.GetActiveScene().buildIndex;
-        StartCoroutine(LoadingScene(currentCurveIndex));
+        int currentSceneIndex = SceneManager.GetActiveScene().buildIndex;
+        StartCoroutine(LoadingScene(currentSceneIndex));
         // The HUD updates now, while the reload waits for reloadDelay.
         lifeTracker.text = "Life - " + playerLives;
     }

@@ -122,8 +122,8 @@ public class PlayerBehaviour : MonoBehaviour
         Vector2 playersVelocityToDeclare = new Vector2(moveInput.x * runSpeed, rb2d.velocity.y);
         rb2d.velocity = playersVelocityToDeclare;
 
-        bool runHasGreaterSpeedThanAxisThreshold = Mathf.Abs(rb2d.velocity.x) > Mathf.Epsilon;
-        playerAnime.SetBool("isRunning", runHasGreaterSpeedThanAxisThreshold);
+        bool playerHasHorizontalSpeed = Mathf.Abs(rb2d.velocity.x) > Mathf.Epsilon;
+        playerAnime.SetBool("isRunning", playerHasHorizontalSpeed);
     }
 
     void ClimbingLadder()

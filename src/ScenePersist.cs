@@ -8,8 +8,8 @@ public class ScenePersist : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        int numberOfSessions = FindObjectsOfType<ScenePersist>().Length;
-        if (numberOfSessions > 1)
+        int scenePersistCount = FindObjectsOfType<ScenePersist>().Length;
+        if (scenePersistCount > 1)
         {
             Destroy(gameObject);
         }
