@@ -119,8 +119,7 @@ public class PlayerBehaviour : MonoBehaviour
     void Run()
     {
         // Only the x velocity comes from input; y is kept so gravity and jumps are untouched.
-        Vector2 playersVelocityToDeclare = new Vector2(moveInput.x * runSpeed, rb2d.velocity.y);
-        rb2d.velocity = playersVelocityToDeclare;
+        rb2d.velocity = new Vector2(moveInput.x * runSpeed, rb2d.velocity.y);
 
         bool playerHasHorizontalSpeed = Mathf.Abs(rb2d.velocity.x) > Mathf.Epsilon;
         playerAnime.SetBool("isRunning", playerHasHorizontalSpeed);
